@@ -27,10 +27,11 @@ public class Tutorial : MonoBehaviour {
 		
 		while(t < 1)
 		{
-			// The loop stops before t reaches 1, so alpha may stay just above zero.
 			group.alpha = Mathf.Lerp(1, 0, t);
 			t += Time.deltaTime;
 			yield return null;
 		}
+
+		group.alpha = 0;
 	}
 }
