@@ -77,7 +77,8 @@ namespace UnityEngine
 		public GameObject(string name, params System.Type[] types)
 		{
 			this.name = name;
-			transform = AddComponent<Transform>();
+			transform = new Transform { gameObject = this };
+			components.Add(transform);
 			Player.objects.Add(this);
 
 			foreach(var type in types)
@@ -91,13 +92,6 @@ namespace UnityEngine
 		public bool activeInHierarchy
 		{
 			get { return activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
-		}
-
-		public T AddComponent<T>() where T : Component, new()
-		{
-			var component = new T { gameObject = this };
-			components.Add(component);
-			return component;
 		}
 
 		public T GetComponent<T>() where T : Component

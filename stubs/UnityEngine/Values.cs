@@ -31,7 +31,7 @@ namespace UnityEngine
 			var step = target - current;
 			var distance = (float)System.Math.Sqrt(step.x * step.x + step.y * step.y + step.z * step.z);
 
-			if(distance <= maxDistanceDelta || distance == 0)
+			if(distance <= maxDistanceDelta)
 				return target;
 
 			var scale = maxDistanceDelta / distance;
