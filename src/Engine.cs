@@ -178,6 +178,12 @@ public class Engine : MonoBehaviour
 	{
 		var objectName = other.name;
 		
+		// A wrecked engine crosses what is left of the track without scoring or crashing again.
+		if(currentState == EngineState.DYING || currentState == EngineState.TOMBSTONE)
+		{
+			return;
+		}
+
 		// Collisions are told apart by the other object's name.
 		if(objectName == "DeadEnd")
 		{

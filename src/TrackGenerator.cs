@@ -243,7 +243,7 @@ public class TrackGenerator : MonoBehaviour
 		foreach(var position in gridPosition)
 		{
 			if(position != trainGridPos &&
-			   stopPosition.Contains(trainGridPos) == false)
+			   stopPosition.Contains(position) == false)
 			{
 				stopPosition.Add(position);
 			}
