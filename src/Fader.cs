@@ -12,7 +12,7 @@ public class Fader : MonoBehaviour
 		StartCoroutine(Fade(0, 1));
 	}
 
-	public void FadeId()
+	public void FadeIn()
 	{
 		StartCoroutine(Fade(1, 0));
 	}

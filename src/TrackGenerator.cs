@@ -54,7 +54,7 @@ public class TrackGenerator : MonoBehaviour
 	{
 		if (GameObject.Find("Fader") != null)
 		{
-			GameObject.Find("Fader").GetComponent<Fader>().FadeId();
+			GameObject.Find("Fader").GetComponent<Fader>().FadeIn();
 		}
         
 		// Keeps the screen awake during play.
