@@ -20,7 +20,7 @@ public class TrackGenerator : MonoBehaviour
 	*  1 - 2Split
 	*  2 - 3Split
 	*/
-	private int numTracks;
+	private int trackType;
 	private int safeOne;
 	/// <summary>
 	/// Columns that carry track on the next line; a new line draws one tile per entry.
@@ -141,8 +141,8 @@ public class TrackGenerator : MonoBehaviour
 		if(splitTrackInterval <= 0)
 		{
 			splitTrackInterval = initialInterval;
-			numTracks = Random.Range(1, 3);
-			chosenPool = trackPoolTypes[numTracks];
+			trackType = Random.Range(1, 3);
+			chosenPool = trackPoolTypes[trackType];
 			
 			split = true;
 			_tilesUntilObstacle = tilesUntilObstacle;
@@ -208,7 +208,7 @@ public class TrackGenerator : MonoBehaviour
 
 		// A two-way split swaps the train's column for its two neighbours; a three-way split keeps
 		// it and adds both neighbours.
-		if(numTracks == 1)
+		if(trackType == 1)
 		{
 			gridPosition.Remove(trainGridPos);
 
@@ -219,7 +219,7 @@ public class TrackGenerator : MonoBehaviour
 			   gridPosition.Add(trainGridPos - 1);
 		}
 		
-		if(numTracks == 2)
+		if(trackType == 2)
 		{
 			if(gridPosition.Contains(trainGridPos) == false)
 			   gridPosition.Add(trainGridPos);
@@ -232,7 +232,7 @@ public class TrackGenerator : MonoBehaviour
 		}
 		
 		// Reset so the next line is plain unless a new split is chosen.
-		numTracks = 0;
+		trackType = 0;
     }
 
 	public void TrainMoved(int dir)
