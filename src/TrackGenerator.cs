@@ -41,7 +41,7 @@ public class TrackGenerator : MonoBehaviour
 	public PoolManager vTrackPool;
 	public Engine engine;
 
-	#region Groundds
+	#region Grounds
 	public GameObject groundObject;
 	public Sprite groundSprite;
 
