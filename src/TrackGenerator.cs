@@ -58,7 +58,7 @@ public class TrackGenerator : MonoBehaviour
 		}
         
 		// Keeps the screen awake during play.
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		gridPosition.Add(0);
 		Movable.globalSpeed = 5;
 		initialInterval = 2.5f;

@@ -153,6 +153,11 @@ namespace UnityEngine
 		public static int sleepTimeout;
 	}
 
+	public static class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+	}
+
 	/// <summary>
 	/// The mouse, set by whoever plays the frames; a button's down and up hold for one frame.
 	/// </summary>
