@@ -8,7 +8,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job, played through the scenes as the start builds them, then the rules they rest on.
+/// One test for each thing the game does, played through the scenes as the start builds them, then
+/// the rules those rest on.
 /// </summary>
 public class GameTests
 {
